@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Collections.ObjectModel;
 using WPFGUI;
 
@@ -80,6 +81,35 @@ namespace TCRGUI
         }
 
         /// <summary>
+        /// Draws ErrorPoints and FitPoints as two lines, both scaled to the graph over the ranges
+        /// of all their points.
+        /// </summary>
+        private void DrawGraph()
+        {
+            var all = ErrorPoints.Concat(FitPoints).ToList();
+            if (all.Count == 0)
+            {
+                _plErrorPoints.Points = new PointCollection();
+                _plFitPoints.Points = new PointCollection();
+                return;
+            }
+
+            double minSecond = all.Min(p => p.Second);
+            double maxError = all.Max(p => p.Error);
+            // A range of zero, as with one point or a flat line, is drawn as a range of 1.
+            double secondRange = Math.Max(all.Max(p => p.Second) - minSecond, 1);
+            double errorRange = maxError - all.Min(p => p.Error);
+            errorRange = errorRange > 0 ? errorRange : 1;
+
+            // Later seconds to the right, larger errors to the top.
+            Func<CDataPoint, Point> scale = p => new Point(
+                (p.Second - minSecond) / secondRange * _cnvGraph.Width,
+                (maxError - p.Error) / errorRange * _cnvGraph.Height);
+            _plErrorPoints.Points = new PointCollection(ErrorPoints.Select(scale));
+            _plFitPoints.Points = new PointCollection(FitPoints.Select(scale));
+        }
+
+        /// <summary>
         /// Clears the graph of the best-fit line and resets the slope line
         /// </summary>
         public void ClearFit()
@@ -101,6 +131,9 @@ namespace TCRGUI
             FitPoints = new ObservableCollection<CDataPoint>();
 
             InitializeComponent();
+
+            ErrorPoints.CollectionChanged += (sender, e) => DrawGraph();
+            FitPoints.CollectionChanged += (sender, e) => DrawGraph();
 
             DataContext = this;
         }
