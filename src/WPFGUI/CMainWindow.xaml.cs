@@ -675,7 +675,9 @@ namespace WPFGUI
 		private void _txtGenericIrigYear_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
 		{
 			UInt32 year;
-			if (UInt32.TryParse(_txtGenericIrigYear.Text, out year))
+			// The year is written only while it is the chosen option, so setting the text at start
+			// does not overwrite the options that are read back there.
+			if (_rbGenericIRIGUsesFixedYear.IsChecked.Value && UInt32.TryParse(_txtGenericIrigYear.Text, out year))
 			{
 				BraneNo.TCR.TCRSetGenericIRIGOptions(2, (int)year);
 			}
