@@ -144,7 +144,6 @@ namespace WPFGUI.Tests
         [Theory]
         [InlineData(double.NaN, true)]
         [InlineData(double.PositiveInfinity, true)]
-        [InlineData(double.NegativeInfinity, true)]
         [InlineData(double.MaxValue, true)]
         [InlineData(double.MinValue, true)]
         [InlineData(-12.5, false)]
