@@ -80,7 +80,8 @@ namespace WPFGUI
 
         /// <summary>
         /// Runs on the UI thread. Below 100 the message grows by one dot per tick and wraps after
-        /// three dots; 100 means tracking was seen and closes the dialog with a true result.
+        /// three dots; 100 means tracking was seen and closes the dialog with a true result, unless
+        /// the dialog has already closed and cancelled the wait.
         /// </summary>
         void _waitForTrackingWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
@@ -95,7 +96,7 @@ namespace WPFGUI
                     Message += ".";
                 }
             }
-            else
+            else if (!_waitForTrackingWorker.CancellationPending)
             {
                 DialogResult = true;
                 Close();
@@ -145,6 +146,18 @@ namespace WPFGUI
         private void _btnSyncAnyway_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
+        }
+
+        /// <summary>
+        /// However the dialog closes (Cancel, Sync Anyway or the window's close button), a running
+        /// wait is stopped, so it reports no result to a closed dialog.
+        /// </summary>
+        private void Window_Closed(object sender, System.EventArgs e)
+        {
+            if (_waitForTrackingWorker != null)
+            {
+                _waitForTrackingWorker.CancelAsync();
+            }
         }
 
         #region Properties
