@@ -324,11 +324,11 @@ namespace WPFGUI
 				}
 				catch (Exception)
 				{
-					// This runs on the worker thread. Answering No leaves the loop running, and
-					// the next poll retries.
+					// This runs on the worker thread, so Yes hands the shutdown to the UI thread.
+					// Answering No leaves the loop running, and the next poll retries.
 					if (MessageBox.Show("Critical failure reading TCR.  Do you want to exit TCR?", "TCR Failure", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
 					{
-						Application.Current.Shutdown();
+						Dispatcher.Invoke(() => Application.Current.Shutdown());
 					}
 				}
 
