@@ -314,8 +314,9 @@ namespace WPFGUI
 							OutliersDiscarded++;
 						}
 					}
-					// Restart TCR if not currently running
-					else if (BraneNo.TCR.TCRStart() == 0)
+					// Restart TCR if not currently running, unless the window is closing and has
+					// stopped it.
+					else if (!_uiUpdateWorker.CancellationPending && BraneNo.TCR.TCRStart() == 0)
 					{
 						// When TCRStart returns 0, the state is read again so the reported
 						// snapshot reflects the restarted reader.
@@ -469,7 +470,7 @@ namespace WPFGUI
 			CancelWorker(_uiUpdateWorker);
 			CancelWorker(_diagnosticsWindowWorker);
 			// The workers are only asked to stop here, so one may still be polling when TCRStop
-			// runs.
+			// runs; the UI worker sees the request and does not start the reader again.
 			BraneNo.TCR.TCRStop();
 		}
 
