@@ -44,8 +44,8 @@ namespace TCRGUI
             bool baselineLeft;
             // The flag reporting whether adjustment is disabled is read but not displayed.
             GetSystemTimeAdjustment(out lpTimeAdjustment, out lpTimeIncrement, out baselineLeft);
-            _lblDefaultQuantum.Content = string.Format("{0,10:N0}", lpTimeAdjustment);
-            _lblCurrentQuantum.Content = string.Format("{0,10:N0}", lpTimeIncrement);
+            _lblDefaultQuantum.Content = string.Format("{0,10:N0}", lpTimeIncrement);
+            _lblCurrentQuantum.Content = string.Format("{0,10:N0}", lpTimeAdjustment);
             // Both values are in 100 ns units, so dividing by 10 gives microseconds. Casting to
             // long before subtracting keeps the result signed. As uint, an increment larger than
             // the adjustment would wrap to a huge positive number. For example, 156250 - 156001 =
