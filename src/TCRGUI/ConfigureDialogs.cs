@@ -133,8 +133,8 @@ namespace TCRGUI
             get
             {
                 double ret = double.NaN;
-                // As with the other parameters, text that cannot be parsed yields 0 here, and the
-                // OK handler does not check this field.
+                // As with the other parameters, text that cannot be parsed yields 0 here; the OK
+                // handler refuses such text before it is read.
                 double.TryParse(_txtOutlierRejectionThreshold.Text, out ret);
                 return ret;
             }
@@ -170,6 +170,18 @@ namespace TCRGUI
             if (!double.TryParse(_txtGamma.Text, out temp))
             {
                 MessageBox.Show("Gamma parameter must be a number!", "Invalid Gamma Parameter", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
+            if (!double.TryParse(_txtDelta.Text, out temp))
+            {
+                MessageBox.Show("Delta parameter must be a number!", "Invalid Delta Parameter", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
+            if (!double.TryParse(_txtOutlierRejectionThreshold.Text, out temp))
+            {
+                MessageBox.Show("Outlier rejection threshold must be a number!", "Invalid Outlier Rejection Threshold", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
 
