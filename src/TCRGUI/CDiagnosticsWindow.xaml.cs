@@ -268,11 +268,13 @@ namespace TCRGUI
         }
 
         /// <summary>
-        /// Runs on a worker thread and reads LastTCRState, which the UI thread replaces. One
-        /// tab-separated row per second, headed by a quoted header row.
+        /// Runs on a worker thread and reads LastTCRState, which the UI thread replaces, once per
+        /// row. One tab-separated row per second, headed by a quoted header row. It stops when its
+        /// own worker is cancelled, not the one that a later start put in _dataLogWorker.
         /// </summary>
         private void _dataLogWorker_DoWork(object sender, DoWorkEventArgs e)
         {
+            var worker = (BackgroundWorker)sender;
             using (StreamWriter writer = new StreamWriter(_dataLogFilename))
             {
                 string[] columns = new []
@@ -290,18 +292,19 @@ namespace TCRGUI
 
                 writer.WriteLine("\"" + String.Join("\"\t\"", columns) + "\"");
 
-                while (!_dataLogWorker.CancellationPending)
+                while (!worker.CancellationPending)
                 {
-                    if (LastTCRState == null)
+                    var state = LastTCRState;
+                    if (state == null)
                     {
                         // An empty line keeps one row per second while no state has arrived.
                         writer.WriteLine();
                     }
                     else
                     {
-                        writer.WriteLine("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}", LastTCRState.SecondsSinceReset,
-                            LastTCRState.MillisecondError, LastTCRState.FitError, LastTCRState.FitSec, LastTCRState.FitSlope,
-                            LastTCRState.FitIntercept, LastTCRState.ClockSetCount, LastTCRState.QuantumDelta);
+                        writer.WriteLine("{0}\t{1}\t{2}\t{3}\t{4}\t{5}\t{6}\t{7}", state.SecondsSinceReset,
+                            state.MillisecondError, state.FitError, state.FitSec, state.FitSlope,
+                            state.FitIntercept, state.ClockSetCount, state.QuantumDelta);
                     }
                     Thread.Sleep(1000);
                 }
