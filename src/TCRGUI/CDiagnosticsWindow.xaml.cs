@@ -253,6 +253,7 @@ namespace TCRGUI
                         _dataLogWorker.WorkerSupportsCancellation = true;
                         _dataLogWorker.WorkerReportsProgress = true;
                         _dataLogWorker.DoWork += new DoWorkEventHandler(_dataLogWorker_DoWork);
+                        _dataLogWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_dataLogWorker_RunWorkerCompleted);
 
                         _dataLogWorker.RunWorkerAsync();
 
@@ -308,6 +309,24 @@ namespace TCRGUI
                     }
                     Thread.Sleep(1000);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Runs on the UI thread. A file that cannot be opened or written is reported, and the
+        /// button goes back to its start caption if that log is still the current one.
+        /// </summary>
+        private void _dataLogWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error == null)
+            {
+                return;
+            }
+
+            MessageBox.Show("Unable to save performance data: " + e.Error.Message, "Save Performance Data", MessageBoxButton.OK, MessageBoxImage.Error);
+            if (sender == _dataLogWorker)
+            {
+                _btnSavePerformanceData.Content = "Save Performance Data...";
             }
         }
     }
