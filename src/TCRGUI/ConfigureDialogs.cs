@@ -17,9 +17,9 @@ namespace TCRGUI
         /// </summary>
         private readonly Dictionary<string, int> _algs = new Dictionary<string, int>()
         {
-            {"Linear Increment", 0},
-            {"Error-Proportional", 1},
-            {"Linear Least-Squares Fit (Simple)", 2}
+            {"Linear Increment", BraneNo.CTCREx.TCR_ALGORITHM_LINEAR_INCREMENT},
+            {"Error-Proportional", BraneNo.CTCREx.TCR_ALGORITHM_PROPORTIONAL_ERROR},
+            {"Linear Least-Squares Fit (Simple)", BraneNo.CTCREx.TCR_ALGORITHM_LINEAR_LEAST_SQUARES_FIT_1}
         };
 
         /// <summary>

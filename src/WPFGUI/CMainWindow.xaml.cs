@@ -94,22 +94,22 @@ namespace WPFGUI
 			LastTCRState = new CTCRStateInfo();
 			DisplayTime();
 
-			int whichVal;
+			int genericIRIGYearOption;
 			int year;
-			BraneNo.TCR.TCRGetGenericIRIGOptions(out whichVal, out year);
+			BraneNo.TCR.TCRGetGenericIRIGOptions(out genericIRIGYearOption, out year);
 
-			// The codes 0, 1 and 2 match the TCRSetGenericIRIGOptions calls in the radio handlers.
+			// The options match the TCRSetGenericIRIGOptions calls in the radio handlers.
 			// Any other value leaves no button checked. Setting IsChecked fires those Checked
 			// handlers, which write the option straight back.
-			switch (whichVal)
+			switch (genericIRIGYearOption)
 			{
-				case 1:
+				case BraneNo.TCR.TCR_GENERIC_IRIG_USES_PC_CLOCK_YEAR:
 					_rbGenericIRIGUsesPCClockYear.IsChecked = true;
 					break;
-				case 0:
+				case BraneNo.TCR.TCR_GENERIC_IRIG_CONTAINS_YEAR:
 					_rbGenericIRIGContainsYear.IsChecked = true;
 					break;
-				case 2:
+				case BraneNo.TCR.TCR_GENERIC_IRIG_USES_FIXED_YEAR:
 					_rbGenericIRIGUsesFixedYear.IsChecked = true;
 					_txtGenericIrigYear.Text = year.ToString();
 					break;
@@ -174,12 +174,12 @@ namespace WPFGUI
 			}
 
 			// The day of year is zero-padded to three digits, for example 7 becomes "007".
-			_lblDOY.Content = LastTCRState.IRIGSource == 0 ? "N/A" : LastTCRState.DayOfYear.ToString("D03");
+			_lblDOY.Content = LastTCRState.IRIGSource == BraneNo.TCR.TCR_IRIG_SOURCE_NONE ? "N/A" : LastTCRState.DayOfYear.ToString("D03");
 
 			_lblTimeSource.Content = LastTCRState.IRIGSourceString;
 			_lblReceiverStatus.Content = LastTCRState.ReceiverStatusString;
 
-			if (LastTCRState.IRIGSource != 0)
+			if (LastTCRState.IRIGSource != BraneNo.TCR.TCR_IRIG_SOURCE_NONE)
 			{
 				double millisecondError = LastTCRState.MillisecondError;
 				double absMillisecondError = Math.Abs(millisecondError);
@@ -250,7 +250,7 @@ namespace WPFGUI
 			}
 
 			// Are we still sure that IRIG is available?
-			if (LastTCRState.IRIGSource != 0)
+			if (LastTCRState.IRIGSource != BraneNo.TCR.TCR_IRIG_SOURCE_NONE)
 			{
 				// Update timestamp and assert that IRIG is available.
 				LastIRIGAvailableAt = DateTime.Now;
@@ -305,7 +305,7 @@ namespace WPFGUI
 				{
 					newState.Update();
 
-					if (BraneNo.TCR.TCRIsRunning() == 1)
+					if (BraneNo.TCR.TCRIsRunning() == BraneNo.TCR.TCR_RUNNING)
 					{
 						// This reads the flag of the state last shown on the UI thread, not
 						// newState, which has not been reported yet.
@@ -316,9 +316,9 @@ namespace WPFGUI
 					}
 					// Restart TCR if not currently running, unless the window is closing and has
 					// stopped it.
-					else if (!_uiUpdateWorker.CancellationPending && BraneNo.TCR.TCRStart() == 0)
+					else if (!_uiUpdateWorker.CancellationPending && BraneNo.TCR.TCRStart() == BraneNo.TCR.TCR_SUCCESS)
 					{
-						// When TCRStart returns 0, the state is read again so the reported
+						// When TCRStart succeeds, the state is read again so the reported
 						// snapshot reflects the restarted reader.
 						newState.Update();
 					}
@@ -359,7 +359,7 @@ namespace WPFGUI
 		private void _cbUpdateSystemClock_Checked(object sender, RoutedEventArgs e)
 		{
 			// Cannot update the system clock without an IRIG signal or without memory of tracking.
-			if ((LastTCRState == null) || (LastTCRState.IRIGSource == 0))
+			if ((LastTCRState == null) || (LastTCRState.IRIGSource == BraneNo.TCR.TCR_IRIG_SOURCE_NONE))
 			{
 				MessageBox.Show("There must be an IRIG source to enable PC clock synchronization.", "Cannot Sync PC Clock", MessageBoxButton.OK, MessageBoxImage.Warning);
 				_cbUpdateSystemClock.IsChecked = false;
@@ -423,9 +423,9 @@ namespace WPFGUI
 			// Synchronize PC clock.
 			BraneNo.TCR.TCRSynchronizeWhenTracking(0);
 
-			// A return of 1 is treated as being unable to set the clock, so the box is unchecked
+			// A failure is treated as being unable to set the clock, so the box is unchecked
 			// and the user is told to run elevated.
-			if (BraneNo.TCR.TCRBeginSynchronizingSystemClock() == 1)
+			if (BraneNo.TCR.TCRBeginSynchronizingSystemClock() == BraneNo.TCR.TCR_FAIL)
 			{
 				MessageBox.Show("Error: unable to set system clock.  Make sure you are running TCR as administrator (right-click and select \"Run as administrator\").", "Update System Clock", MessageBoxButton.OK, MessageBoxImage.Error);
 				_cbUpdateSystemClock.IsChecked = false;
@@ -644,12 +644,12 @@ namespace WPFGUI
 
 		private void _rbGenericIRIGUsesPCClockYear_Checked(object sender, RoutedEventArgs e)
 		{
-			BraneNo.TCR.TCRSetGenericIRIGOptions(1, 0);
+			BraneNo.TCR.TCRSetGenericIRIGOptions(BraneNo.TCR.TCR_GENERIC_IRIG_USES_PC_CLOCK_YEAR, 0);
 		}
 
 		private void _rbGenericIRIGContainsYear_Checked(object sender, RoutedEventArgs e)
 		{
-			BraneNo.TCR.TCRSetGenericIRIGOptions(0, 0);
+			BraneNo.TCR.TCRSetGenericIRIGOptions(BraneNo.TCR.TCR_GENERIC_IRIG_CONTAINS_YEAR, 0);
 		}
 
 		private void _rbGenericIRIGUsesFixedYear_Checked(object sender, RoutedEventArgs e)
@@ -657,7 +657,7 @@ namespace WPFGUI
 			UInt32 year;
 			if (UInt32.TryParse(_txtGenericIrigYear.Text, out year))
 			{
-				BraneNo.TCR.TCRSetGenericIRIGOptions(2, (int)year);
+				BraneNo.TCR.TCRSetGenericIRIGOptions(BraneNo.TCR.TCR_GENERIC_IRIG_USES_FIXED_YEAR, (int)year);
 			}
 		}
 
@@ -680,7 +680,7 @@ namespace WPFGUI
 			// does not overwrite the options that are read back there.
 			if (_rbGenericIRIGUsesFixedYear.IsChecked.Value && UInt32.TryParse(_txtGenericIrigYear.Text, out year))
 			{
-				BraneNo.TCR.TCRSetGenericIRIGOptions(2, (int)year);
+				BraneNo.TCR.TCRSetGenericIRIGOptions(BraneNo.TCR.TCR_GENERIC_IRIG_USES_FIXED_YEAR, (int)year);
 			}
 		}
 
