@@ -12,8 +12,7 @@ namespace WPFGUI
 	public partial class CWaitForTrackingDlg : Window
 	{
         /// <summary>
-        /// The tick handler compares against this text plus three dots to restart the cycle, so a
-        /// change here must be made there too.
+        /// The tick handler compares against this text plus three dots to restart the cycle.
         /// </summary>
         private const string BASE_WAITING_MESSAGE = "Waiting for TCG to indicate tracking";
         #region Private data
@@ -87,7 +86,7 @@ namespace WPFGUI
         {
             if (e.ProgressPercentage < 100)
             {
-                if (Message == "Waiting for TCG to indicate tracking...")
+                if (Message == BASE_WAITING_MESSAGE + "...")
                 {
                     Message = BASE_WAITING_MESSAGE;
                 }
