@@ -51,7 +51,7 @@ namespace TCRGUI
             // the adjustment would wrap to a huge positive number. For example, 156250 - 156001 =
             // 249, shown as "+24.90". The third format section prints zero as " 0.00" with no
             // sign.
-            _lblDifference.Content = string.Format("{0,10:+0.00;-0.00; 0.00}", ((long)lpTimeAdjustment - (long)lpTimeIncrement) / 10.0);
+            _lblDifference.Content = string.Format("{0,10:+0.00;-0.00; 0.00}", ((long)lpTimeAdjustment - lpTimeIncrement) / 10.0);
         }
 
         void _uiUpdateWorker_DoWork(object sender, DoWorkEventArgs e)

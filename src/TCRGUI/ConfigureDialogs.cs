@@ -61,7 +61,7 @@ namespace TCRGUI
         {
             get
             {
-                double ret = double.NaN;
+                double ret;
                 // TryParse writes 0 to ret when it fails, so text that cannot be parsed reads back
                 // as 0, never NaN. Parsing uses the current culture.
                 double.TryParse(_txtAlpha.Text, out ret);
@@ -81,7 +81,7 @@ namespace TCRGUI
         {
             get
             {
-                double ret = double.NaN;
+                double ret;
                 double.TryParse(_txtBeta.Text, out ret);
                 return ret;
             }
@@ -98,7 +98,7 @@ namespace TCRGUI
         {
             get
             {
-                double ret = double.NaN;
+                double ret;
                 double.TryParse(_txtGamma.Text, out ret);
                 return ret;
             }
@@ -115,7 +115,7 @@ namespace TCRGUI
         {
             get
             {
-                double ret = double.NaN;
+                double ret;
                 double.TryParse(_txtDelta.Text, out ret);
                 return ret;
             }
@@ -132,7 +132,7 @@ namespace TCRGUI
         {
             get
             {
-                double ret = double.NaN;
+                double ret;
                 // As with the other parameters, text that cannot be parsed yields 0 here; the OK
                 // handler refuses such text before it is read.
                 double.TryParse(_txtOutlierRejectionThreshold.Text, out ret);
@@ -210,9 +210,6 @@ namespace TCRGUI
 
             FormattedText ft4 = new FormattedText("+100", System.Globalization.CultureInfo.GetCultureInfo("en-us"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, System.Windows.Media.Brushes.Black);
 
-            double step = (ActualWidth / 2 - ft.Width - ft2.Width - ft4.Width / 2) / 3;
-            double offset = 0d;
-
             // A negative y places the scale half the control's height above its top edge, outside
             // its own bounds. The parent must leave room there.
             double y = -this.ActualHeight / 2;
@@ -220,12 +217,10 @@ namespace TCRGUI
             // The end labels are aligned to the edges: -100 starts at 0 and +100 ends at
             // ActualWidth.
             dc.DrawText(ft, new System.Windows.Point(0d, y));
-            offset += ft.Width + step;
             // The inner labels are centred on the quarter, half and three-quarter points. For a
             // width of 200, -50 is centred on 50, 0 on 100 and +50 on 150.
             dc.DrawText(ft1, new System.Windows.Point(ActualWidth * 0.25 - ft1.Width / 2, y));
             dc.DrawText(ft2, new System.Windows.Point((ActualWidth - ft2.Width) / 2, y));
-            offset = (ActualWidth + ft2.Width) / 2 + step;
             dc.DrawText(ft3, new System.Windows.Point(ActualWidth * 0.75 - ft3.Width / 2, y));
             dc.DrawText(ft4, new System.Windows.Point(ActualWidth - ft4.Width, y));
         }

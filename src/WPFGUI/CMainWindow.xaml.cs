@@ -76,7 +76,7 @@ namespace WPFGUI
 			
 
 			// Check if "DeveloperMode" property is in Application.Current.Properties
-			if ((bool)Application.Current.Properties.Contains("DeveloperMode"))
+			if (Application.Current.Properties.Contains("DeveloperMode"))
 			{
 				// If so, check what its value is, show developer options if true.
 				if ((bool)Application.Current.Properties["DeveloperMode"])
@@ -499,11 +499,9 @@ namespace WPFGUI
 			// characters give 600 × 1.5 / 30 = 30.
 			double newSize = (_lblTime.ActualWidth * 1.5) / currentValue.Length;
 
-			// make sure to return when we should.
-			bool refIsZero = Math.Abs(newSize) < Double.Epsilon;
 			// A zero, NaN or infinite size would be rejected or break layout, so the current size
 			// is kept.
-			if (Double.IsNaN(newSize) || Double.IsInfinity(newSize) || refIsZero)
+			if (Double.IsNaN(newSize) || Double.IsInfinity(newSize) || Math.Abs(newSize) < Double.Epsilon)
 			{
 				return;
 			}
@@ -531,7 +529,6 @@ namespace WPFGUI
 			int oldLength = ((_lblTime.Content as string) ?? string.Empty).Length;
 
 			DateTime t = _rbTimeFormatLocal.IsChecked.Value ? LastTCRState.TimeAtUpdate.ToLocalTime() : LastTCRState.TimeAtUpdate;
-			t = _rbTimeFormatLocal.IsChecked.Value ? t.ToLocalTime() : t;
 
 			string selectedMajorFormat = (string)_cbTimeFormat.SelectedValue;
 			// A null selection falls back to the first entry in the dictionary's enumeration.
@@ -625,9 +622,7 @@ namespace WPFGUI
 			algDlg.Delta = d;
 			algDlg.OutlierRejectionThreshold = outlierThreshold;
 
-			var result = algDlg.ShowDialog();
-
-			if (result.Value)
+			if (algDlg.ShowDialog().Value)
 			{
 				BraneNo.CTCREx.TCRSetAlgorithmParameters(algDlg.Alpha, algDlg.Beta, algDlg.Gamma, algDlg.Delta);
 				BraneNo.CTCREx.TCRSetAlgorithm(algDlg.Algorithm);
