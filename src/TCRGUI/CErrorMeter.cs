@@ -7,7 +7,7 @@ using System.Windows.Media;
 namespace TCRGUI
 {
     /// <summary>
-    /// Represents an error meter in microseconds.
+    /// Represents an error meter in milliseconds.
     /// </summary>
     public class CErrorMeter : Slider
     {
@@ -72,22 +72,22 @@ namespace TCRGUI
         /// </summary>
         protected override void OnRender(DrawingContext dc)
         {
-            FormattedText adjustment20FT = new FormattedText("-10", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
-            FormattedText adjustment10FT = new FormattedText("-5", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
-            FormattedText adjustment0FT = new FormattedText("0", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
-            FormattedText adjustment10NegFT = new FormattedText("+5", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
-            FormattedText adjustment20NegFT = new FormattedText("+10", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
+            FormattedText minus10Text = new FormattedText("-10", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
+            FormattedText minus5Text = new FormattedText("-5", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
+            FormattedText zeroText = new FormattedText("0", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
+            FormattedText plus5Text = new FormattedText("+5", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
+            FormattedText plus10Text = new FormattedText("+10", CultureInfo.GetCultureInfo("en-US"), FlowDirection.LeftToRight, new Typeface("Courier New"), 9, Brushes.Black);
 
             double y = -ActualHeight / 2;
 
             // The labels run from -10 at the left edge to +10 at the right; the outer two are
             // aligned to the edges and the inner three centered on 25%, 50% and 75% of the width.
-            dc.DrawText(adjustment20FT, new Point(0, y));
-            dc.DrawText(adjustment10FT, new Point(ActualWidth * 0.25 - adjustment10FT.Width / 2, y));
-            dc.DrawText(adjustment0FT, new Point((ActualWidth - adjustment0FT.Width) / 2, y));
+            dc.DrawText(minus10Text, new Point(0, y));
+            dc.DrawText(minus5Text, new Point(ActualWidth * 0.25 - minus5Text.Width / 2, y));
+            dc.DrawText(zeroText, new Point((ActualWidth - zeroText.Width) / 2, y));
             // The +5 label is centered using the width of the -5 text, not its own.
-            dc.DrawText(adjustment10NegFT, new Point(ActualWidth * 0.75 - adjustment10FT.Width / 2, y));
-            dc.DrawText(adjustment20NegFT, new Point(ActualWidth - adjustment20NegFT.Width, y));
+            dc.DrawText(plus5Text, new Point(ActualWidth * 0.75 - minus5Text.Width / 2, y));
+            dc.DrawText(plus10Text, new Point(ActualWidth - plus10Text.Width, y));
         }
 
     }

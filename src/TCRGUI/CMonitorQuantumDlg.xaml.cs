@@ -41,9 +41,9 @@ namespace TCRGUI
         void _uiUpdateWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             uint lpTimeAdjustment, lpTimeIncrement;
-            bool baselineLeft;
+            bool timeAdjustmentDisabled;
             // The flag reporting whether adjustment is disabled is read but not displayed.
-            GetSystemTimeAdjustment(out lpTimeAdjustment, out lpTimeIncrement, out baselineLeft);
+            GetSystemTimeAdjustment(out lpTimeAdjustment, out lpTimeIncrement, out timeAdjustmentDisabled);
             _lblDefaultQuantum.Content = string.Format("{0,10:N0}", lpTimeIncrement);
             _lblCurrentQuantum.Content = string.Format("{0,10:N0}", lpTimeAdjustment);
             // Both values are in 100 ns units, so dividing by 10 gives microseconds. Casting to
