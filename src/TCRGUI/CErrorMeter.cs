@@ -39,9 +39,7 @@ namespace TCRGUI
         /// </summary>
         static CErrorMeter()
         {
-            // Registered under the name "NeedleColorProperty" rather than "NeedleColor", so
-            // bindings and styles must use that registered name.
-            NeedleColorProperty = DependencyProperty.Register("NeedleColorProperty", typeof(Color), typeof(CErrorMeter));
+            NeedleColorProperty = DependencyProperty.Register("NeedleColor", typeof(Color), typeof(CErrorMeter));
         }
 
         #endregion
