@@ -333,7 +333,7 @@ namespace WPFGUI
 					}
 				}
 
-				// Report off at us
+				// Hand the new state to the UI thread.
 				_uiUpdateWorker.ReportProgress(0, newState);
 
 				// Sleep so we don't eat the CPU my friends.
