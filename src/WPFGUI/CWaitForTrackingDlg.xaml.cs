@@ -129,16 +129,11 @@ namespace WPFGUI
         #endregion
 
         /// <summary>
-        /// Setting DialogResult closes the dialog; the worker is only asked to stop and may run one
-        /// more sleep.
+        /// Setting DialogResult closes the dialog, and Window_Closed stops the wait; the worker is
+        /// only asked to stop and may run one more sleep.
         /// </summary>
         private void _btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            if (_waitForTrackingWorker != null)
-            {
-                _waitForTrackingWorker.CancelAsync();
-            }
-
             DialogResult = false;
         }
 
